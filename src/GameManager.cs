@@ -86,6 +86,7 @@ public class GameManager : MonoBehaviour {
     }
 
     void Start() {
+        InitPlayer();
         // Restart() sets this flag before reloading the scene, so the intro is skipped and the
         // race starts after 0.3 s.
         if (PlayerPrefs.GetInt("Restart") == 1) {
