@@ -57,7 +57,7 @@ namespace UnityEngine {
                 Call(b, "Start");
             }
             foreach (var b in Behaviours().Where(b => b.started))
-                if (b.enabled && b.gameObject.activeInHierarchy)
+                if (b && b.enabled && b.gameObject.activeInHierarchy)
                     Call(b, "Update");
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToArray()) {
                 invokes.Remove(i);
