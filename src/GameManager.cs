@@ -130,9 +130,9 @@ public class GameManager : MonoBehaviour {
         if (IsHumanRacerInitialized && RacerReg && RacerReg.IsRacerFinished)
             RaceIsFinished();
 
-        // Escape toggles between pause and resume. Update still runs at timeScale 0, so Escape
-        // also resumes.
-        if (!PausePressed) {
+        // Escape toggles between pause and resume until the race is finished, so the result
+        // screen stays. Update still runs at timeScale 0, so Escape also resumes.
+        if (!PausePressed && !FinishPushed) {
             if (Input.GetKeyDown("escape") || CnInputManager.GetButtonDown("escape")) {
                 PausePressed = true;
                 Paused();

@@ -302,6 +302,10 @@ public class GameTests {
         // The result applies once, on every frame after the finish as well.
         Run("wait 0.1");
         Assert.Equal(180, PlayerPrefs.GetInt("Currency"));
+
+        // Escape no longer pauses, so the result screen stays.
+        Run("key escape", "wait 0.02");
+        Assert.True(Shown("GameWin"));
     }
 
     [Theory]
