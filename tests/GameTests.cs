@@ -303,7 +303,7 @@ public class GameTests {
         Run("wait 0.1");
         Assert.Equal(180, PlayerPrefs.GetInt("Currency"));
 
-        // Escape no longer pauses, so the result screen stays.
+        // Escape does not pause after the finish, so the result screen stays.
         Run("key escape", "wait 0.02");
         Assert.True(Shown("GameWin"));
     }
